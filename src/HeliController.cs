@@ -466,7 +466,7 @@ public class HeliController : MonoBehaviour {
 		}
 		
 		//Moving Speed and speed movements
-		input = (Application.platform == RuntimePlatform.Android) ? AccelerometerCalibrator.CalliberatedInput : new Vector3( Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"), 0f );			
+		input = Application.isMobilePlatform ? AccelerometerCalibrator.CalliberatedInput : new Vector3( Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"), 0f );			
 
 		if(fly && move){
 			//rotate z rotation

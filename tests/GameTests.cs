@@ -99,12 +99,17 @@ public class GameTests {
 		Assert.InRange(heading, turned.y - 5f, turned.y + 5f);
 	}
 	
-	[Fact]
-	public void AndroidTiltIsReadFromTheRestPose(){
+	[Theory]
+	[InlineData(RuntimePlatform.Android)]
+	[InlineData(RuntimePlatform.IPhonePlayer)]
+	public void PhoneTiltIsReadFromTheRestPose(RuntimePlatform phone){
 		// held at the rest pose it flies forward, where the raw tilt would fly it back
-		Start(["android 0 -0.9 0", .. Flying, "frames 30"]);
+		Start("android 0 -0.9 0");
+		Application.platform = phone;
+		Then([.. Flying, "frames 30"]);
 		Assert.True(Position.z > 1f);
-		Then("android 0.5 -0.9 0", "frames 30");
+		Input.acceleration = new Vector3(0.5f, -0.9f, 0f);
+		Then("frames 30");
 		Assert.True(Game.heli.transform.localEulerAngles.y > 10f);
 	}
 	

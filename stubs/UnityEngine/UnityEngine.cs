@@ -195,11 +195,11 @@ namespace UnityEngine {
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android }
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public static class Application {
 		public static RuntimePlatform platform;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android;
+		public static bool isMobilePlatform => platform != RuntimePlatform.LinuxPlayer;
 		// levelToLoad: asked for by LoadLevel, loaded by the example after the frame
 		public static int loadedLevel, levelToLoad = -1;
 		public static void LoadLevel(int index){ levelToLoad = index; }
