@@ -7,7 +7,7 @@ public class HeliController : MonoBehaviour {
 
 	Vector3 fixedPosition;
 	
-	Rect RectForward, RectForwardN, RectForwardP, RectBack, RectBackN, RectBackP, RectStart, RectWater, RectWaterP, RectWaterN, RectSpeed, RectSpeedN, RectSpeedP;
+	Rect RectUp, RectUpN, RectUpP, RectDown, RectDownN, RectDownP, RectStart, RectWater, RectWaterP, RectWaterN, RectSpeed, RectSpeedN, RectSpeedP;
 	
 	public float heightSpeedMax = 20f;
 	public float reverseSpeedMax = -5f;
@@ -17,7 +17,7 @@ public class HeliController : MonoBehaviour {
 	
 	public float blastSpeed = 20f;
 	
-	int forwardFID = -1, backFID = -1, waterFID = -1;
+	int upFID = -1, downFID = -1, waterFID = -1;
 	
 	float bodyRotationX;
 	
@@ -30,7 +30,7 @@ public class HeliController : MonoBehaviour {
 	AudioClip collisionFX;
 	AudioClip waterFX;
 	
-	Texture Forward, Back, startT, waterT, speedT;
+	Texture Up, Down, startT, waterT, speedT;
 	
 	public Material lightMat;
 	
@@ -81,13 +81,13 @@ public class HeliController : MonoBehaviour {
 		
 		speedText.fontSize = Screen.width * 35 / 1000;
 
-		RectForwardN = new Rect( Screen.width*0.025f, Screen.height*0.73f, Screen.height*0.225f, Screen.height*0.225f);
-		RectForwardP = new Rect( Screen.width*0.013f, Screen.height*0.718f, Screen.height*0.25f, Screen.height*0.25f);
-		RectForward = RectForwardN;
+		RectUpN = new Rect( Screen.width*0.025f, Screen.height*0.73f, Screen.height*0.225f, Screen.height*0.225f);
+		RectUpP = new Rect( Screen.width*0.013f, Screen.height*0.718f, Screen.height*0.25f, Screen.height*0.25f);
+		RectUp = RectUpN;
 		
-		RectBackN = new Rect(Screen.width * 0.19f, Screen.height * 0.75f, Screen.height * 0.2f, Screen.height * 0.2f);
-		RectBackP = new Rect(Screen.width * 0.178f, Screen.height * 0.738f, Screen.height * 0.225f, Screen.height * 0.225f);
-		RectBack = RectBackN;
+		RectDownN = new Rect(Screen.width * 0.19f, Screen.height * 0.75f, Screen.height * 0.2f, Screen.height * 0.2f);
+		RectDownP = new Rect(Screen.width * 0.178f, Screen.height * 0.738f, Screen.height * 0.225f, Screen.height * 0.225f);
+		RectDown = RectDownN;
 		
 		RectStart = new Rect(Screen.width * 0.8f, Screen.height * 0.75f, Screen.height * 0.2f, Screen.height * 0.2f);
 		
@@ -117,8 +117,8 @@ public class HeliController : MonoBehaviour {
 	void Awake(){
 		terrainDestroy = gameObject.GetComponent<FlightOnHit>();
 		
-		Forward = Resources.Load("UP@", typeof(Texture2D)) as Texture;
-		Back = Resources.Load("DOWN@", typeof(Texture2D)) as Texture;
+		Up = Resources.Load("UP@", typeof(Texture2D)) as Texture;
+		Down = Resources.Load("DOWN@", typeof(Texture2D)) as Texture;
 		waterT = Resources.Load("WATER PUMP@", typeof(Texture2D)) as Texture;
 		startT = Resources.Load("power,,@", typeof(Texture2D)) as Texture;
 		speedT = Resources.Load("speedT", typeof(Texture2D)) as Texture;
@@ -247,21 +247,21 @@ public class HeliController : MonoBehaviour {
 			
 			//when begin touch action
 			if(touch.phase == TouchPhase.Began){
-     			if(RectForward.Contains(latestPos) && forwardFID == -1 && !Pause.p && start){
-					forwardFID = touch.fingerId;
+     			if(RectUp.Contains(latestPos) && upFID == -1 && !Pause.p && start){
+					upFID = touch.fingerId;
 						
-					RectForward = RectForwardP;
+					RectUp = RectUpP;
 					
-					backFID = -1;
-					RectBack = RectBackN;
+					downFID = -1;
+					RectDown = RectDownN;
 				}
-				else if(RectBack.Contains(latestPos) && backFID == -1 && !Pause.p && start){
-					backFID = touch.fingerId;
+				else if(RectDown.Contains(latestPos) && downFID == -1 && !Pause.p && start){
+					downFID = touch.fingerId;
 						
-					RectBack = RectBackP;
+					RectDown = RectDownP;
 					
-					forwardFID = -1;
-					RectForward = RectForwardN;
+					upFID = -1;
+					RectUp = RectUpN;
 				}
 				
 				if(RectStart.Contains(latestPos) && !start && !Pause.p){
@@ -284,22 +284,22 @@ public class HeliController : MonoBehaviour {
 		
 			//while still touching action
 			if(touch.phase == TouchPhase.Stationary && !Pause.p){
-     			if(RectForward.Contains(latestPos) && forwardFID == touch.fingerId){
+     			if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
 					currentHeightSpd = Mathf.Lerp(currentHeightSpd, heightSpeedMax, Time.deltaTime * 3f);
 					transform.Translate(Vector3.up * Time.deltaTime * currentHeightSpd);
 				}
-				else if(forwardFID == touch.fingerId){
-					forwardFID = -1;
-					RectForward = RectForwardN;
+				else if(upFID == touch.fingerId){
+					upFID = -1;
+					RectUp = RectUpN;
 				}	
 				
-				if(RectBack.Contains(latestPos) && backFID == touch.fingerId){
+				if(RectDown.Contains(latestPos) && downFID == touch.fingerId){
 					currentHeightSpd = Mathf.Lerp(currentHeightSpd, heightReverseSpdMax, Time.deltaTime);
 					transform.Translate(Vector3.up * Time.deltaTime * currentHeightSpd);
 				}
-				else if(backFID == touch.fingerId){
-					backFID = -1;
-					RectBack = RectBackN;
+				else if(downFID == touch.fingerId){
+					downFID = -1;
+					RectDown = RectDownN;
 				}
 				
 				if(RectWater.Contains(latestPos) && waterFID == touch.fingerId){		
@@ -327,22 +327,22 @@ public class HeliController : MonoBehaviour {
      		if(touch.phase == TouchPhase.Moved && !Pause.p){
 				
 				
-    			if(RectForward.Contains(latestPos) && forwardFID == touch.fingerId){
+    			if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
 					currentHeightSpd = Mathf.Lerp(currentHeightSpd, heightSpeedMax, Time.deltaTime * 3f);
 					transform.Translate(Vector3.up * Time.deltaTime * currentHeightSpd);
 				}
-				else if(forwardFID == touch.fingerId){
-					forwardFID = -1;
-					RectForward = RectForwardN;
+				else if(upFID == touch.fingerId){
+					upFID = -1;
+					RectUp = RectUpN;
 				}	
 				
-				if(RectBack.Contains(latestPos) && backFID == touch.fingerId){
+				if(RectDown.Contains(latestPos) && downFID == touch.fingerId){
 					currentHeightSpd = Mathf.Lerp(currentHeightSpd, heightReverseSpdMax, Time.deltaTime);
 					transform.Translate(Vector3.up * Time.deltaTime * currentHeightSpd);
 				}
-				else if(backFID == touch.fingerId){
-					backFID = -1;
-					RectBack = RectBackN;
+				else if(downFID == touch.fingerId){
+					downFID = -1;
+					RectDown = RectDownN;
 				}
 				
 				if(RectWater.Contains(latestPos) && waterFID == touch.fingerId){
@@ -370,14 +370,14 @@ public class HeliController : MonoBehaviour {
 			//when end touch action
 			if(touch.phase == TouchPhase.Ended && !Pause.p){
 				
-				if(RectForward.Contains(latestPos) && forwardFID == touch.fingerId){
-					forwardFID = -1;
-					RectForward = RectForwardN;
+				if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
+					upFID = -1;
+					RectUp = RectUpN;
 				}	
 				
-				if(RectBack.Contains(latestPos) && backFID == touch.fingerId){
-					backFID = -1;
-					RectBack = RectBackN;
+				if(RectDown.Contains(latestPos) && downFID == touch.fingerId){
+					downFID = -1;
+					RectDown = RectDownN;
 				}
 				
 				if(RectWater.Contains(latestPos) && waterFID == touch.fingerId){
@@ -411,14 +411,14 @@ public class HeliController : MonoBehaviour {
 			
 			//when canceled touch action
 			if(touch.phase == TouchPhase.Canceled && !Pause.p){
-				if(RectForward.Contains(latestPos) && forwardFID == touch.fingerId){
-					forwardFID = -1;
-					RectForward = RectForwardN;
+				if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
+					upFID = -1;
+					RectUp = RectUpN;
 				}	
 				
-				if(RectBack.Contains(latestPos) && backFID == touch.fingerId){
-					backFID = -1;
-					RectBack = RectBackN;
+				if(RectDown.Contains(latestPos) && downFID == touch.fingerId){
+					downFID = -1;
+					RectDown = RectDownN;
 				}
 				
 				if(RectWater.Contains(latestPos) && waterFID == touch.fingerId){
@@ -439,7 +439,7 @@ public class HeliController : MonoBehaviour {
 			}
 		}
 		
-		if(forwardFID == -1 && backFID == -1){
+		if(upFID == -1 && downFID == -1){
 			//decrease upwards or downwards height speed
 
 			bool notIdle = true;
@@ -563,8 +563,8 @@ public class HeliController : MonoBehaviour {
 		
 		if(!Pause.p){
 			//gui stuffs
-			GUI.DrawTexture(RectForward, Forward);
-			GUI.DrawTexture(RectBack, Back);
+			GUI.DrawTexture(RectUp, Up);
+			GUI.DrawTexture(RectDown, Down);
 
 			GUI.DrawTexture(RectSpeed, speedT);
 			GUI.Label(new Rect(Screen.width*0.8485f, Screen.height*0.55f, Screen.height*0.175f, Screen.height*0.175f), speedTextString, speedText);
