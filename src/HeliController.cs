@@ -247,7 +247,7 @@ public class HeliController : MonoBehaviour {
 			
 			//when begin touch action
 			if(touch.phase == TouchPhase.Began){
-     			if(RectUp.Contains(latestPos) && upFID == -1 && !Pause.p && start){
+     			if(RectUp.Contains(latestPos) && upFID == -1 && !Pause.paused && start){
 					upFID = touch.fingerId;
 						
 					RectUp = RectUpP;
@@ -255,7 +255,7 @@ public class HeliController : MonoBehaviour {
 					downFID = -1;
 					RectDown = RectDownN;
 				}
-				else if(RectDown.Contains(latestPos) && downFID == -1 && !Pause.p && start){
+				else if(RectDown.Contains(latestPos) && downFID == -1 && !Pause.paused && start){
 					downFID = touch.fingerId;
 						
 					RectDown = RectDownP;
@@ -264,11 +264,11 @@ public class HeliController : MonoBehaviour {
 					RectUp = RectUpN;
 				}
 				
-				if(RectStart.Contains(latestPos) && !start && !Pause.p){
+				if(RectStart.Contains(latestPos) && !start && !Pause.paused){
 					start = true;
 					animation.Play();
 				}
-				if(RectWater.Contains(latestPos) && waterFID == -1 && !Pause.p && move){
+				if(RectWater.Contains(latestPos) && waterFID == -1 && !Pause.paused && move){
 					waterFID = touch.fingerId;
 					
 					RectWater = RectWaterP;
@@ -283,7 +283,7 @@ public class HeliController : MonoBehaviour {
 			}
 		
 			//while still touching action
-			if(touch.phase == TouchPhase.Stationary && !Pause.p){
+			if(touch.phase == TouchPhase.Stationary && !Pause.paused){
      			if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
 					currentHeightSpd = Mathf.Lerp(currentHeightSpd, heightSpeedMax, Time.deltaTime * 3f);
 					transform.Translate(Vector3.up * Time.deltaTime * currentHeightSpd);
@@ -324,7 +324,7 @@ public class HeliController : MonoBehaviour {
 			}
 			
 			//when move touch action
-     		if(touch.phase == TouchPhase.Moved && !Pause.p){
+     		if(touch.phase == TouchPhase.Moved && !Pause.paused){
 				
 				
     			if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
@@ -368,7 +368,7 @@ public class HeliController : MonoBehaviour {
 			}
 			
 			//when end touch action
-			if(touch.phase == TouchPhase.Ended && !Pause.p){
+			if(touch.phase == TouchPhase.Ended && !Pause.paused){
 				
 				if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
 					upFID = -1;
@@ -410,7 +410,7 @@ public class HeliController : MonoBehaviour {
 			}
 			
 			//when canceled touch action
-			if(touch.phase == TouchPhase.Canceled && !Pause.p){
+			if(touch.phase == TouchPhase.Canceled && !Pause.paused){
 				if(RectUp.Contains(latestPos) && upFID == touch.fingerId){
 					upFID = -1;
 					RectUp = RectUpN;
@@ -561,7 +561,7 @@ public class HeliController : MonoBehaviour {
 			GUI.DrawTexture(RectWater, waterT);
 		}
 		
-		if(!Pause.p){
+		if(!Pause.paused){
 			//gui stuffs
 			GUI.DrawTexture(RectUp, Up);
 			GUI.DrawTexture(RectDown, Down);

@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class Pause : MonoBehaviour {
 	
-	public static bool p;
+	public static bool paused;
 	
 	void Start () {
-		p = false;
+		paused = false;
 	}
 	
 	//escape, the back button on android, toggles the pause
 	void Update () {
 		if(Input.GetKeyDown(KeyCode.Escape)){
-			p = !p;
-			Time.timeScale = p ? 0f : 1f;
+			paused = !paused;
+			Time.timeScale = paused ? 0f : 1f;
 		}
 	}
 }
