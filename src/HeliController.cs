@@ -486,8 +486,7 @@ public class HeliController : MonoBehaviour {
 				}
 			}
 			else{
-				float val = input.y;
-				currentSpeed = Mathf.Lerp(currentSpeed, speedmax * val, Time.deltaTime);
+				currentSpeed = Mathf.Lerp(currentSpeed, speedmax * input.y, Time.deltaTime);
 				transform.Translate(Vector3.forward * Time.deltaTime * currentSpeed);
 			}
 
